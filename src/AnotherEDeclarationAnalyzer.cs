@@ -1,6 +1,5 @@
-using Sage.PL.Common.Interfaces.PrintingService;
-using Sage.PL.Common.Interfaces.PrintingService.Model;
-using Sage.PL.Common.Interfaces.PrintingService.SFC;
+using System.Collections.Generic;
+using System.Xml.Linq;
 
 namespace Lorvomex.Common.PDFCreator
 {
@@ -14,6 +13,16 @@ namespace Lorvomex.Common.PDFCreator
         {
             // Ignores type and version, including null or empty values.
             return false;
+        }
+
+        public List<EDeclarationData> SplitEDeclarationIntoMainAndAttachments(string eDeclarationXml, DeclarationInfo chosenDeclaration)
+        {
+            return new List<EDeclarationData>();
+        }
+
+        public List<PDFFieldValue> GetPDFFieldValues(XElement eDeclarationXml, DeclarationInfo chosenDeclaration)
+        {
+            return new List<PDFFieldValue>();
         }
     }
 }

@@ -5,9 +5,7 @@ using System.Windows;
 using System.Xml.Linq;
 using System.IO;
 using System.Reflection;
-using Lorvomex.Common.PDFCreator.Application;
 using static System.TimeZoneInfo;
-using Lorvomex.Common.PDFCreator.Util;
 
 namespace Lorvomex.Common.PDFCreator
 {

@@ -16,7 +16,7 @@ namespace Lorvomex.Common.PDFCreator
         /// <param name="pDFViewerType"></param>
         public void ShowPDFInViewer(Stream PDF, PDFViewerType pDFViewerType, string pDFName = "LorvomexTempPdf", int pdfCounter = 0)
 		{
-            if (pDFViewerType != PDFViewerType.Adobe) return;
+            if (pDFViewerType != PDFViewerType.SystemPDFViewer) return;
 
             // A file still locked by a viewer from an earlier run makes Delete or Open throw, so
             // the next numbered name is tried, up to _100.

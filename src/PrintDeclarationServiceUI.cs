@@ -4,7 +4,6 @@ using Lorvomex.Common.PDFCreator.Views;
 using Sage.PL.Common.Interfaces;
 using Sage.PL.Navigation.Interfaces;
 using System.Threading.Tasks;
-using Lorvomex.Common.PDFCreator.Interfaces;
 using Unity;
 using Sage.PL.App.Interfaces.Enums;
 using System.Windows.Controls;
