@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Xml.Linq;
 using Sage.PL.App.Interfaces.Enums;
 using Sage.PL.Common.Interfaces;
