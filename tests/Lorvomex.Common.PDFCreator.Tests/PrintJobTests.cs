@@ -59,6 +59,8 @@ namespace Lorvomex.Common.PDFCreator.Tests
                 Assert.Contains("Czechy", second);
                 Assert.Contains("Fundacja Pierwsza", second);
                 Assert.Contains("4 000,00 zł", second);
+                Assert.Contains("MAZOWIECKIE", second);
+                Assert.Contains("00-950", second);
             }
 
             [Fact]
@@ -67,6 +69,54 @@ namespace Lorvomex.Common.PDFCreator.Tests
                 string page = Example.PageText("Deklaracja_CIT-8_1", 6);
                 Assert.Matches(@"P_G44_1\s+71", page);
                 Assert.DoesNotContain("PL71", page);
+            }
+        }
+
+        /// <summary>
+        /// A CIT-8 return whose CIT/PD (2) and CIT-D (8) run over two pages each.
+        /// </summary>
+        public class Cit8ReturnWithCitPdAndCitD
+        {
+            public static readonly ExampleProgram Example = Print();
+
+            static ExampleProgram Print()
+            {
+                var example = new ExampleProgram();
+                string folder = Path.Combine(example.Home, "AppData", "Roaming", "Sage", "Temp", "FKF", "e-deklaracje.tmp");
+                Directory.CreateDirectory(folder);
+                File.Copy(Path.Combine(ExampleProgram.Folder, "data", "CIT-8-CIT-PD-CIT-D.xml"), Path.Combine(folder, "CIT-8-CIT-PD-CIT-D.xml"));
+                return example.Run("edeclaration CIT-8 33 CIT-8-CIT-PD-CIT-D.xml attachments");
+            }
+
+            [Fact]
+            public void CitPdVersion2PutsTwoRowsOnAPageAndP8ToP18OnTheFirstOnly()
+            {
+                Assert.Equal(5, Example.PageCount("Deklaracja_CIT-8_1"));
+                string first = Example.PageText("Deklaracja_CIT-8_1", 2);
+                string second = Example.PageText("Deklaracja_CIT-8_1", 3);
+                Assert.Contains("1 111,11 zł", first);
+                Assert.Contains("1 818,18 zł", first);
+                Assert.Contains("Holding s.r.o.", first);
+                Assert.Contains("identyfikator ubezpieczeniowy", first);
+                Assert.Contains("Invest AG", second);
+                Assert.DoesNotContain("1 111,11 zł", second);
+            }
+
+            [Fact]
+            public void CitDVersion8PutsP21P49AndP50OnTheFirstPageAndP33OnEach()
+            {
+                string first = Example.PageText("Deklaracja_CIT-8_1", 4);
+                string second = Example.PageText("Deklaracja_CIT-8_1", 5);
+                Assert.Contains("MAŁOPOLSKIE", first);
+                Assert.Contains("31-123", first);
+                Assert.Contains("Fundacja Czwarta", first);
+                Assert.DoesNotContain("Fundacja Piąta", first);
+                foreach (string amount in new[] { "2 121,21 zł", "3 333,33 zł", "4 949,49 zł", "5 050,50 zł" })
+                    Assert.Contains(amount, first);
+                Assert.Contains("Fundacja Piąta", second);
+                Assert.Contains("3 333,33 zł", second);
+                Assert.DoesNotContain("2 121,21 zł", second);
+                Assert.DoesNotContain("5 050,50 zł", second);
             }
         }
 
