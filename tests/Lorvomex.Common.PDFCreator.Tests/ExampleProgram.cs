@@ -28,6 +28,18 @@ namespace Lorvomex.Common.PDFCreator.Tests
         }
 
         /// <summary>
+        /// Puts a CIT-8 return from the example data into the e-declarations folder under the
+        /// home folder and prints it with its attachments.
+        /// </summary>
+        public ExampleProgram PrintCit8Return(string fileName, string version)
+        {
+            string folder = Path.Combine(Home, "AppData", "Roaming", "Sage", "Temp", "FKF", "e-deklaracje.tmp");
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(Folder, "data", fileName), Path.Combine(folder, fileName));
+            return Run("edeclaration CIT-8 " + version + " " + fileName + " attachments");
+        }
+
+        /// <summary>
         /// The text that the printed document shows on one page, with the spaces that pl-PL
         /// amounts use made plain.
         /// </summary>

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace Lorvomex.Common.PDFCreator.Tests
@@ -14,16 +13,7 @@ namespace Lorvomex.Common.PDFCreator.Tests
         /// </summary>
         public class Cit8Return
         {
-            public static readonly ExampleProgram Example = Print();
-
-            static ExampleProgram Print()
-            {
-                var example = new ExampleProgram();
-                string folder = Path.Combine(example.Home, "AppData", "Roaming", "Sage", "Temp", "FKF", "e-deklaracje.tmp");
-                Directory.CreateDirectory(folder);
-                File.Copy(Path.Combine(ExampleProgram.Folder, "data", "CIT-8.xml"), Path.Combine(folder, "CIT-8.xml"));
-                return example.Run("edeclaration CIT-8 34 CIT-8.xml attachments");
-            }
+            public static readonly ExampleProgram Example = new ExampleProgram().PrintCit8Return("CIT-8.xml", "34");
 
             [Fact]
             public void PrintsTheReturnAndItsAttachmentsInOneDocument()
@@ -77,16 +67,7 @@ namespace Lorvomex.Common.PDFCreator.Tests
         /// </summary>
         public class Cit8ReturnWithCitPdAndCitD
         {
-            public static readonly ExampleProgram Example = Print();
-
-            static ExampleProgram Print()
-            {
-                var example = new ExampleProgram();
-                string folder = Path.Combine(example.Home, "AppData", "Roaming", "Sage", "Temp", "FKF", "e-deklaracje.tmp");
-                Directory.CreateDirectory(folder);
-                File.Copy(Path.Combine(ExampleProgram.Folder, "data", "CIT-8-CIT-PD-CIT-D.xml"), Path.Combine(folder, "CIT-8-CIT-PD-CIT-D.xml"));
-                return example.Run("edeclaration CIT-8 33 CIT-8-CIT-PD-CIT-D.xml attachments");
-            }
+            public static readonly ExampleProgram Example = new ExampleProgram().PrintCit8Return("CIT-8-CIT-PD-CIT-D.xml", "33");
 
             [Fact]
             public void CitPdVersion2PutsTwoRowsOnAPageAndP8ToP18OnTheFirstOnly()
