@@ -103,6 +103,7 @@ namespace Lorvomex.Common.PDFCreator
             catch (Exception ex)
             {
                 MessageBox.Show(ex.ToString());
+                throw;
             }
             return pdfFields;
         }

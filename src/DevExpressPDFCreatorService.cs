@@ -126,7 +126,7 @@ namespace Lorvomex.Common.PDFCreator
 				foreach (var fieldDefinition in pdfFieldDefinitions)
 				{
 					// SingleOrDefault throws on duplicate value names; the catch below then shows
-					// it and returns only the entries built so far.
+					// it and passes it on.
 					var fieldValue = pdfFieldValues
 						.Where(x => x.FieldName == fieldDefinition.FieldName)
 						.SingleOrDefault();
@@ -145,6 +145,7 @@ namespace Lorvomex.Common.PDFCreator
 			catch(Exception e)
 			{
 				MessageBox.Show(e.ToString());
+				throw;
 			}
 			
 			return ret;

@@ -122,44 +122,43 @@ namespace Lorvomex.Common.PDFCreator
         /// </summary>
         public void PrintDeclaration(string declarationType, string declarationVersion, string eDeclarationXml, bool withAttachments, IProgress<int> progress, CancellationToken cancelationToken)
         {
-            try
+            if (declarationType == "CIT-BR")
+                declarationType = "CIT/BR";//wyłapałem ten błąd wcześniej, jak to już działało jeszcze przez ClickOnce i przez HTTPManager + WS
+            // ORD-ZU version 2 is printed with the version 3 template and analyzer.
+            if (declarationType == "ORD-ZU" && declarationVersion == "2")
+                declarationVersion = "3";       //COM-20284
+
+            IDeclarationAnalyzer analyzer = GetDeclarationAnalyzer(declarationType, declarationVersion);
+            if (analyzer == null)
+                throw new InvalidOperationException("Wydruk deklaracji '" + declarationType + " (" + declarationVersion + ")' do PDF nie jest obsługiwany.");
+
+            DeclarationInfo declarationInfo = new DeclarationInfo(declarationType, declarationVersion, withAttachments);
+            // The analyzer decides which parts are returned, using the IncludeAttachments flag
+            // in declarationInfo.
+            List<EDeclarationData> listaDeklaracjiDoWydruku = analyzer.SplitEDeclarationIntoMainAndAttachments(eDeclarationXml, declarationInfo);
+
+            bool firstPagesBatch = true;
+            Stream strumienDoZlozenia = new MemoryStream();
+            var cnt = 0;
+            var blockNo = 0;
+            while (listaDeklaracjiDoWydruku.Count() > cnt)
             {
-                if (declarationType == "CIT-BR")
-                    declarationType = "CIT/BR";//wyłapałem ten błąd wcześniej, jak to już działało jeszcze przez ClickOnce i przez HTTPManager + WS
-                // ORD-ZU version 2 is printed with the version 3 template and analyzer.
-                if (declarationType == "ORD-ZU" && declarationVersion == "2")
-                    declarationVersion = "3";       //COM-20284
-
-                IDeclarationAnalyzer analyzer = GetDeclarationAnalyzer(declarationType, declarationVersion);
-                if (analyzer == null)
-                    throw new InvalidOperationException("Wydruk deklaracji '" + declarationType + " (" + declarationVersion + ")' do PDF nie jest obsługiwany.");
-
-                DeclarationInfo declarationInfo = new DeclarationInfo(declarationType, declarationVersion, withAttachments);
-                // The analyzer decides which parts are returned, using the IncludeAttachments flag
-                // in declarationInfo.
-                List<EDeclarationData> listaDeklaracjiDoWydruku = analyzer.SplitEDeclarationIntoMainAndAttachments(eDeclarationXml, declarationInfo);
-
-                bool firstPagesBatch = true;
-                Stream strumienDoZlozenia = new MemoryStream();
-                var cnt = 0;
-                var blockNo = 0;
-                while (listaDeklaracjiDoWydruku.Count() > cnt)
+                // Blocks of 15 forms; for example 32 forms open three viewer documents of 15,
+                // 15 and 2, numbered by blockNo.
+                var deklaracjeDoWydruku = listaDeklaracjiDoWydruku.Skip(blockNo * 15).Take(15);  //15 deklaracji naraz
+                strumienDoZlozenia = new MemoryStream();
+                // Each block starts a new document, so its first form is filled rather than
+                // merged.
+                firstPagesBatch = true;
+                blockNo++;
+                foreach (var eDeklaracja in deklaracjeDoWydruku)
                 {
-                    // Blocks of 15 forms; for example 32 forms open three viewer documents of 15,
-                    // 15 and 2, numbered by blockNo.
-                    var deklaracjeDoWydruku = listaDeklaracjiDoWydruku.Skip(blockNo * 15).Take(15);  //15 deklaracji naraz
-                    strumienDoZlozenia = new MemoryStream();
-                    // Each block starts a new document, so its first form is filled rather than
-                    // merged.
-                    firstPagesBatch = true;
-                    blockNo++;
-                    foreach (var eDeklaracja in deklaracjeDoWydruku)
+                    ++cnt;
+                    List<PDFFieldDefinition> declarationFieldsDefinitions;
+                    List<PDFFieldValue> declarationFieldsValues;
+                    PreparePDFFieldsDefinitionsAndValues(analyzer, declarationType, eDeklaracja, out declarationFieldsDefinitions, out declarationFieldsValues);
+                    using (var interacivePDFFileStream = interactivePDFFilesRepository.GetInteractivePDFFileStream(eDeklaracja.DeclarationInfo.DeclarationType, eDeklaracja.DeclarationInfo.DeclarationVersion))
                     {
-                        ++cnt;
-                        List<PDFFieldDefinition> declarationFieldsDefinitions;
-                        List<PDFFieldValue> declarationFieldsValues;
-                        PreparePDFFieldsDefinitionsAndValues(analyzer, declarationType, eDeklaracja, out declarationFieldsDefinitions, out declarationFieldsValues);
-                        var interacivePDFFileStream = interactivePDFFilesRepository.GetInteractivePDFFileStream(eDeklaracja.DeclarationInfo.DeclarationType, eDeklaracja.DeclarationInfo.DeclarationVersion);
                         if (firstPagesBatch)
                         {
                             strumienDoZlozenia = pDFCreatorService.FillPDFFields(interacivePDFFileStream, declarationFieldsDefinitions, declarationFieldsValues, FillPDFParameter.Flatten);
@@ -169,22 +168,18 @@ namespace Lorvomex.Common.PDFCreator
                         {
                             strumienDoZlozenia = pDFCreatorService.ConcatenatePDFs(strumienDoZlozenia, pDFCreatorService.FillPDFFields(interacivePDFFileStream, declarationFieldsDefinitions, declarationFieldsValues, FillPDFParameter.Flatten));
                         }
-
-                        interacivePDFFileStream.Close();
-                        // Percent over all forms, not the block, for example 20 of 32 gives 62.
-                        var procentoweStanZakonczeniaPrzetwarzaniaDeklaracji = cnt * 100 / listaDeklaracjiDoWydruku.Count();
-                        progress.Report(procentoweStanZakonczeniaPrzetwarzaniaDeklaracji);
-                        cancelationToken.ThrowIfCancellationRequested();
                     }
-                    pDFViewer.ShowPDFInViewer(strumienDoZlozenia, PDFViewerType.SystemPDFViewer, "Deklaracja_" + declarationType.Replace("/", "_"), blockNo);
-                    strumienDoZlozenia.Dispose();
-                }
 
-                strumienDoZlozenia.Close();
+                    // Percent over all forms, not the block, for example 20 of 32 gives 62.
+                    var procentoweStanZakonczeniaPrzetwarzaniaDeklaracji = cnt * 100 / listaDeklaracjiDoWydruku.Count();
+                    progress.Report(procentoweStanZakonczeniaPrzetwarzaniaDeklaracji);
+                    cancelationToken.ThrowIfCancellationRequested();
+                }
+                pDFViewer.ShowPDFInViewer(strumienDoZlozenia, PDFViewerType.SystemPDFViewer, "Deklaracja_" + declarationType.Replace("/", "_"), blockNo);
+                strumienDoZlozenia.Dispose();
             }
-            catch (Exception)
-            {
-            }
+
+            strumienDoZlozenia.Close();
         }
 
         /// <summary>

@@ -80,13 +80,13 @@ namespace Lorvomex.Common.PDFCreator.Tests
         }
 
         [Fact]
-        public void EDeclarationTypesCitBrAndOrdZu2AreMappedBeforeTheAnalyzerIsChosen()
+        public void EDeclarationTypesCitBrAndOrdZu2AreMappedBeforeTheAnalyzerIsChosenAndAnUnsupportedOneThrows()
         {
             var analyzer = new RecordingAnalyzer();
             var service = Service(analyzer);
 
-            service.PrintDeclaration("CIT-BR", "9", "", false, new DeclarationProgress(), CancellationToken.None);
-            service.PrintDeclaration("ORD-ZU", "2", "", false, new DeclarationProgress(), CancellationToken.None);
+            Assert.Throws<InvalidOperationException>(() => service.PrintDeclaration("CIT-BR", "9", "", false, new DeclarationProgress(), CancellationToken.None));
+            Assert.Throws<InvalidOperationException>(() => service.PrintDeclaration("ORD-ZU", "2", "", false, new DeclarationProgress(), CancellationToken.None));
 
             Assert.Equal(new[] { "CIT/BR 9", "ORD-ZU 3" }, analyzer.Asked);
         }
